@@ -363,7 +363,7 @@ namespace PCconverter
 			outputcomboBox.Items.Clear();
 
 			try {
-                string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                string path = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 				using (StreamReader sr = new StreamReader(path + "\\formats.txt")) {
 					string line;
 					while ((line = sr.ReadLine()) != null)
