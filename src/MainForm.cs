@@ -247,6 +247,8 @@ namespace PCconverter
 						iShift+=Convert.ToInt32(sPCformatParts[j]);
 					}
 					
+					// A part that does not fit its width, or is negative, would spill into the others.
+					if(Convert.ToInt64(sPCparts[i])>>Convert.ToInt32(sPCformatParts[i])!=0) return -1;
 					lPC+=Convert.ToInt64(sPCparts[i])<<iShift;
 				}
 				
@@ -373,6 +375,8 @@ namespace PCconverter
 					}
 					
 				}
+				// An empty file leaves nothing to select, so it falls back as an unreadable one does.
+				if(InputcomboBox.Items.Count==0) throw new IOException();
 			} catch (Exception) {
 				System.Windows.Forms.MessageBox.Show("Can't read 'formats.txt'");
 				InputcomboBox.Items.Add("Dec");
@@ -382,9 +386,8 @@ namespace PCconverter
 				outputcomboBox.Items.Add("7-7");
 			}
 			InputcomboBox.SelectedIndex=0;
-			// Assumes at least two entries, as both defaults provide; fewer lines in formats.txt
-			// make this assignment throw.
-			outputcomboBox.SelectedIndex=1;
+			// A file with a single format selects it on both sides.
+			outputcomboBox.SelectedIndex=Math.Min(1,outputcomboBox.Items.Count-1);
 		}
 	}
 }

@@ -121,6 +121,15 @@ namespace PCconverter.Tests
 			File.WriteAllLines(Formats, new[] { "Dec", "4-10", "7-7" });
 			Field<MenuItem>("menuItem6").PerformClick();
 			AssertFormats(new[] { "Dec", "4-10", "7-7" }, "Dec", "4-10");
+
+			File.WriteAllLines(Formats, new[] { "3-4-7" });
+			Field<MenuItem>("menuItem6").PerformClick();
+			AssertFormats(new[] { "3-4-7" }, "3-4-7", "3-4-7");
+
+			File.WriteAllText(Formats, "");
+			Field<MenuItem>("menuItem6").PerformClick();
+			Assert.Equal(new[] { "Can't read 'formats.txt'" }, boxes);
+			AssertFormats(new[] { "Dec", "7-7" }, "Dec", "7-7");
 		}
 
 		[Theory]
