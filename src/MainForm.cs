@@ -291,7 +291,7 @@ namespace PCconverter
 						
 						// The mask covers this part's bits at its position; for 7-7 and 2307 the
 						// first part is 2307>>7 = 18 and the second is 2307&127 = 3, giving 18-3.
-						mask=(long)(Math.Pow(2.0,(double)Convert.ToInt32(sPCformatParts[i]))-1)<<iShift;
+						mask=(long)(Math.Pow(2.0,Convert.ToInt32(sPCformatParts[i]))-1)<<iShift;
 
 						sPC+=Convert.ToString((lPC&mask)>>iShift)+"-";
 					}
